@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class OutlineEffect : MonoBehaviour
+{
+    public void Outline()
+    {
+
+    }
+
+    public void UnOutline()
+    {
+
+    }
+}
