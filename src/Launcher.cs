@@ -174,11 +174,11 @@ public class Launcher : MonoSingleton<Launcher>
 		OpenScene("HomePage", true, true);
 	}
 
-	public void OpenScene(string sceneName, bool isHorizontal, bool isForward) 
+	public void OpenScene(string sceneName, bool isHorizontal = true, bool forward = true, bool setShinkingCirclePos = false) 
 	{
 		GameObject menuContainer = GetSceneMenuContainer(SceneManager.GetSceneByName(sceneName));
 
-		MonoSingleton<MenuPagesTransitionsController>.Instance.DoTransitionToPage(menuContainer.transform, isHorizontal, isForward);
+		MonoSingleton<MenuPagesTransitionsController>.Instance.DoTransitionToPage(menuContainer.transform, isHorizontal, forward, setShinkingCirclePos);
 	}
 
 	void UpdateOBBDownloadMessage(Text obbTextWidget) 

@@ -1,0 +1,53 @@
+using System;
+using UnityEngine;
+
+public static class EntityHelper
+{
+    /// <summary>
+    /// Walks the cubes from the one the entity stands on along the direction, up to range cells, and returns
+    /// the first entity on their UP faces that the predicate accepts, or null.
+    /// </summary>
+    public static GameObject GetEntityInLineOfSight(GameObject from, Func<GameObject, bool> predicate, Vector3 direction, int range)
+    {
+        NavigationCube.Face fromFace = NavigationCube.GetCubeFaceOwningEntity(from);
+        if (!fromFace.IsValid)
+        {
+            return null;
+        }
+
+        for (int i = 1; i <= range; ++i)
+        {
+            NavigationCube cube = NavigationCube.GetCubeByGridPosition(fromFace.Cube.GridPosition + direction * i);
+            if (cube == null)
+            {
+                continue;
+            }
+            foreach (GameObject entity in cube.GetEntitiesByFace(NavigationCube.Direction.UP))
+            {
+                if (predicate(entity))
+                {
+                    return entity;
+                }
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Carries out a character's queued command: uses the usable, or without one moves the character
+    /// onto the face when it is valid; then a turn starts.
+    /// </summary>
+    public static void CarryOutCommand(GameObject character, UsableEntity usable, NavigationCube.Face face)
+    {
+        if (usable != null)
+        {
+            usable.Use(character);
+        }
+        else if (face.IsValid)
+        {
+            character.transform.position = face.GetWorldPositionAwayFromFace(true);
+            NavigationCube.MoveEntityToFace(character, face);
+        }
+        TurnManager.Instance.StartTurn();
+    }
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// Plain class singleton, created on first use and kept for the whole run.
+/// </summary>
+public class Singleton<T> where T : class, new()
+{
+    private static T s_Instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (s_Instance == null)
+            {
+                s_Instance = new T();
+            }
+            return s_Instance;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for Unity's UnityEngine.SkinnedMeshRenderer.
+namespace UnityEngine
+{
+	public class SkinnedMeshRenderer : Renderer { }
+}
