@@ -2,17 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// The companion. It carries out the use icons' commands (use, distant shoot, hack, big jump): an
-/// accepted command is queued and carried out on the next frame, after the icon has recorded its
-/// click; then a turn starts.
+/// accepted command is carried out on the next frame, after the icon has recorded its click; then a
+/// turn starts.
 /// </summary>
 public class CompanionEntity : MonoBehaviour
 {
     private static CompanionEntity s_OptionnalInstance = null;
 
     private ControlPanel m_HackedPanel = null;
-    private bool m_HasCommand = false;
-    private UsableEntity m_CommandUsable = null;
-    private NavigationCube.Face m_CommandFace;
 
     /// <summary>
     /// The companion of the level, null when there is none.
@@ -25,15 +22,6 @@ public class CompanionEntity : MonoBehaviour
     private void Awake()
     {
         s_OptionnalInstance = this;
-    }
-
-    private void Update()
-    {
-        if (m_HasCommand)
-        {
-            m_HasCommand = false;
-            EntityHelper.CarryOutCommand(gameObject, m_CommandUsable, m_CommandFace);
-        }
     }
 
     /// <summary>
@@ -59,7 +47,7 @@ public class CompanionEntity : MonoBehaviour
                 transform.rotation = Quaternion.LookRotation(toAnchor);
             }
         }
-        return QueueCommand(usable, face);
+        return EntityHelper.QueueCommand(this, usable, face);
     }
 
     /// <summary>
@@ -76,23 +64,14 @@ public class CompanionEntity : MonoBehaviour
 
         controlPanel.Hack();
         m_HackedPanel = controlPanel;
-        // A hack that leaves the panel waiting queues no use, only the turn.
-        QueueCommand(controlPanel.TurnCounter == 0 ? usable : null, new NavigationCube.Face());
-        m_HasCommand = true;
+        // A hack that leaves the panel waiting uses nothing; the turn starts all the same.
+        StartCoroutine(EntityHelper.CarryOutCommand(gameObject, controlPanel.TurnCounter == 0 ? usable : null, new NavigationCube.Face()));
         return true;
     }
 
     public bool CommandBigJump(NavigationCube.Face target)
     {
         m_HackedPanel = null;
-        return QueueCommand(null, target);
-    }
-
-    private bool QueueCommand(UsableEntity usable, NavigationCube.Face face)
-    {
-        m_HasCommand = usable != null ? usable.CanBeUsed(gameObject) : face.IsValid;
-        m_CommandUsable = usable;
-        m_CommandFace = face;
-        return m_HasCommand;
+        return EntityHelper.QueueCommand(this, null, target);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 public static class EntityHelper
@@ -34,11 +35,25 @@ public static class EntityHelper
     }
 
     /// <summary>
-    /// Carries out a character's queued command: uses the usable, or without one moves the character
-    /// onto the face when it is valid; then a turn starts.
+    /// Accepts a usable that the character can use, or a valid face, and carries the command out.
     /// </summary>
-    public static void CarryOutCommand(GameObject character, UsableEntity usable, NavigationCube.Face face)
+    public static bool QueueCommand(MonoBehaviour character, UsableEntity usable, NavigationCube.Face face)
     {
+        bool isAccepted = usable != null ? usable.CanBeUsed(character.gameObject) : face.IsValid;
+        if (isAccepted)
+        {
+            character.StartCoroutine(CarryOutCommand(character.gameObject, usable, face));
+        }
+        return isAccepted;
+    }
+
+    /// <summary>
+    /// On the next frame, once the icon has recorded its click: uses the usable, or without one moves
+    /// the character onto the face when it is valid; then a turn starts.
+    /// </summary>
+    public static IEnumerator CarryOutCommand(GameObject character, UsableEntity usable, NavigationCube.Face face)
+    {
+        yield return null;
         if (usable != null)
         {
             usable.Use(character);
