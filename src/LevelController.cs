@@ -68,10 +68,11 @@ public class LevelController : MonoSingleton<LevelController>
     }
 
     /// <summary>
-    /// Puts every entity back in the state saved when the level loaded.
+    /// Stops the running turn and puts every entity back in the state saved when the level loaded.
     /// </summary>
     public void RestartSection()
     {
+        TurnManager.Instance.StopTurn();
         m_IsRestarting = true;
         LoadStateData();
         m_IsRestarting = false;

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Switches between the menu scenes' containers: the new page is shown and slides in while the
-/// page shown before slides out, then that one is hidden and put back in place. It belongs in the
-/// HomePage scene, outside its MenuContainer, so it goes with the pages it moves.
+/// Switches between the menu scenes' containers: the new page is shown in place (a carousel measures
+/// its centre when it starts) while the page shown before slides out, then that one is hidden and put
+/// back in place. It belongs in the HomePage scene, outside its MenuContainer, so it goes with the
+/// pages it moves.
 /// </summary>
 public class MenuPagesTransitionsController : MonoSingleton<MenuPagesTransitionsController>
 {
@@ -25,8 +26,8 @@ public class MenuPagesTransitionsController : MonoSingleton<MenuPagesTransitions
 	bool m_IsSliding;
 
 	/// <summary>
-	/// Shows the page at once (a running transition is finished first); forward pages come from the
-	/// right, or from above when vertical, and back pages from the other side.
+	/// Shows the page at once (a running transition is finished first); the previous page leaves to the
+	/// left going forward, or downwards when vertical, and to the other side going back.
 	/// </summary>
 	public void DoTransitionToPage(Transform pageContainer, bool isHorizontal, bool isForward, bool setShinkingCirclePos = false)
 	{
@@ -62,12 +63,11 @@ public class MenuPagesTransitionsController : MonoSingleton<MenuPagesTransitions
 	}
 
 	/// <summary>
-	/// Places both pages at the given progress, 0 to 1; at 1 the previous page is hidden. The first
+	/// Places the previous page at the given progress, 0 to 1; at 1 it is hidden. The first
 	/// transition has no previous page.
 	/// </summary>
 	void Slide(float progress)
 	{
-		m_CurrentPage.localPosition = m_CurrentRestPosition + m_Offset * (1f - progress);
 		if (m_PreviousPage != null)
 		{
 			m_PreviousPage.localPosition = m_PreviousRestPosition - m_Offset * progress;

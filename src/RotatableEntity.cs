@@ -47,6 +47,7 @@ public class RotatableEntity : MonoBehaviour, ITapInteractable, LevelController.
     void InitRotationValues()
     {
         m_RotateCount = 0;
+        s_CurrentRotatingEntity = null;
         m_Angle = 0.0f;
         m_TargetAngle = 0.0f;
         // Preset opposite when toggling, because SwitchActive flips the direction before the first

@@ -100,7 +100,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 
 	/// <summary>
 	/// Unlocks, as new, each skin whose collect requirement is now met, and shows the HUD's new-skin
-	/// icon while a new skin has not been seen.
+	/// icon while a new skin has not been seen, else hides it.
 	/// </summary>
 	public void UpdateNewSkinUnlockedHUDIcon()
 	{
@@ -124,6 +124,10 @@ public class SkinManager : MonoSingleton<SkinManager>
 		if (hasNewSkin)
 		{
 			HUD.Instance.Show(NEW_SKIN_HUD_ELEMENT);
+		}
+		else
+		{
+			HUD.Instance.Hide(NEW_SKIN_HUD_ELEMENT);
 		}
 	}
 

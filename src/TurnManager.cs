@@ -132,6 +132,17 @@ public class TurnManager : MonoSingleton<TurnManager>
         }
     }
 
+    /// <summary>
+    /// Drops the running turn or inner turn and any request, so a section restart starts idle.
+    /// </summary>
+    public void StopTurn()
+    {
+        m_Step = -1;
+        m_IsInnerTurn = false;
+        m_IsInnerTurnRequested = false;
+        m_Pending.Clear();
+    }
+
     private void NotifyFinished(bool isItsPhase, TurnDelegate callback)
     {
         // A callback that is not awaited changes nothing; callbacks may report inside their call.

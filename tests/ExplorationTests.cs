@@ -12,13 +12,8 @@ public class ExplorationTests : GameTest
     {
         var data = ScriptableObject.CreateInstance<ExplorationItemData>();
         data.name = name;
-        LocalizedString itemName = new LocalizedString(), description = new LocalizedString();
-        Host.SetField(itemName, "m_Key", key);
-        Host.SetField(description, "m_Key", key + "_Desc");
-        Host.SetField(data, "m_Type", kind);
-        Host.SetField(data, "m_ItemName", itemName);
-        Host.SetField(data, "m_Description", description);
-        Host.SetField(data, "m_ExplorationItemRepresentation", model);
+        Scenes.Set(data, "m_Type", kind, "m_ItemName", Scenes.Set(new LocalizedString(), "m_Key", key),
+            "m_Description", Scenes.Set(new LocalizedString(), "m_Key", key + "_Desc"), "m_ExplorationItemRepresentation", model);
         return data;
     }
 
@@ -200,9 +195,10 @@ public class ExplorationTests : GameTest
         Tap(touched);
         Assert.Equal("", Saves);
         Host.MouseButton = true;
-        for (int i = 0; i < 100; i += 10) { Host.Run(10); System.Console.WriteLine("DBG " + finger.transform.position + " " + container.CanPickupCollectible); }
         RunUntil(() => container.CanPickupCollectible);
-        RunUntil(() => MathHelper.AreAlmostEqual(touched, finger.transform.position, 0.001f));
+        // The depth is the hit distance, which the ray counts from the near plane.
+        Vector3 depth = touched - Camera.main.transform.forward * Camera.main.nearClipPlane;
+        RunUntil(() => MathHelper.AreAlmostEqual(depth, finger.transform.position, 0.001f));
         Host.MouseButton = false;
         Host.Step();
         Assert.NotEqual("", Saves);

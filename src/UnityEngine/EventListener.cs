@@ -202,7 +202,8 @@ namespace UnityEngine
             }
             else
             {
-                m_Delegates();
+                if (m_Delegates != null)
+                    m_Delegates();
 
                 if (m_OnTriggerSuccessFX != null)
                 {
