@@ -93,12 +93,6 @@ namespace UnityEngine
 
 		public Vector3 MultiplyPoint3x4(Vector3 p) => MultiplyVector(p) + new Vector3(m03, m13, m23);
 
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1);
-			return new Vector3(r.x, r.y, r.z) / r.w;
-		}
-
 		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
 			m00 * v.x + m01 * v.y + m02 * v.z,
 			m10 * v.x + m11 * v.y + m12 * v.z,

@@ -10,7 +10,6 @@ namespace UnityEngine.SceneManagement
 	{
 		public readonly string m_Name;
 		public readonly List<Transform> m_Roots = new List<Transform>();
-		public bool m_Loaded = true;
 
 		public SceneData(string name) { m_Name = name; }
 	}
@@ -22,7 +21,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(SceneData data) { m_Data = data; }
 
 		public string name => m_Data?.m_Name;
-		public bool isLoaded => m_Data != null && m_Data.m_Loaded;
 
 		/// <summary>The scene's root objects, inactive ones too.</summary>
 		public GameObject[] GetRootGameObjects() => m_Data.m_Roots.ConvertAll(t => t.gameObject).ToArray();
@@ -70,7 +68,6 @@ namespace UnityEngine.SceneManagement
 				foreach (SceneData s in s_Loaded.ToArray())
 				{
 					s_Loaded.Remove(s);
-					s.m_Loaded = false;
 					foreach (Transform t in s.m_Roots.ToArray()) Object.DestroyNow(t.gameObject);
 				}
 			s_Building = new SceneData(sceneName);

@@ -10,7 +10,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> m_Calls;
 
 		public void AddListener(UnityAction call) => (m_Calls ??= new List<UnityAction>()).Add(call);
-		public void RemoveListener(UnityAction call) => m_Calls?.Remove(call);
 
 		public void Invoke()
 		{

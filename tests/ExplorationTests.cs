@@ -159,7 +159,7 @@ public class ExplorationTests : GameTest
     public void GlobalLevelIndexMapsToWorldLevel()
     {
         var manager = Add<ExplorationItemManager>(new GameObject("Manager"), "m_ExplorationItemRequirements",
-            new List<ExplorationItemManager.World> { World(WorldType.W1_W2, 1, 1), World(WorldType.W3, 1, 1, 1) });
+            new List<ExplorationItemManager.World> { Scenes.World(WorldType.W1_W2, 1, 1, 1, 1), Scenes.World(WorldType.W3, 1, 1, 1, 1, 1, 1) });
         foreach (var (global, world, level) in new[] { (-1, WorldType.All, 0), (0, WorldType.W1_W2, 0), (2, WorldType.W3, 0), (4, WorldType.W3, 2), (5, WorldType.All, 0) })
         {
             var pair = manager.GetWorldLevelIndexesPairFromLevelGlobalIndex(global);

@@ -40,13 +40,6 @@ public static class LevelScene
         return go;
     }
 
-    public static ExplorationItemManager.World World(ExplorationItemData.ExplorationItemWorldType type, params int[] gemsPerLevel)
-    {
-        var levels = new List<ExplorationItemManager.ItemsPerLevel>();
-        foreach (int gems in gemsPerLevel) levels.Add(new ExplorationItemManager.ItemsPerLevel { NumGems = gems, NumMemories = 1 });
-        return new ExplorationItemManager.World { WorldType = type, NumItemsPerLevel = levels };
-    }
-
     /// <summary>Loads the boot scene, registers the level and starts it; returns once the loading screen is gone.</summary>
     public static void Load(Action content, params string[] levels)
     {
@@ -56,7 +49,7 @@ public static class LevelScene
             var game = Obj("Game");
             Add<TimelineManager>(game, "m_LevelsList", new List<string>(levels.Length > 0 ? levels : new[] { Name }));
             Add<ExplorationItemManager>(game, "m_ExplorationItemRequirements", new List<ExplorationItemManager.World> {
-                World(ExplorationItemData.ExplorationItemWorldType.W1_W2, 2, 3), World(ExplorationItemData.ExplorationItemWorldType.All, 0) });
+                Scenes.World(ExplorationItemData.ExplorationItemWorldType.W1_W2, 2, 1, 3, 1), Scenes.World(ExplorationItemData.ExplorationItemWorldType.All, 0, 1) });
             Add<SkinManager>(game);
             UnityEngine.Object.DontDestroyOnLoad(game);
         });
