@@ -19,7 +19,6 @@ public class MenuPagesTransitionsController : MonoSingleton<MenuPagesTransitions
 
 	Transform m_CurrentPage;
 	Transform m_PreviousPage;
-	Vector3 m_CurrentRestPosition;
 	Vector3 m_PreviousRestPosition;
 	Vector3 m_Offset;
 	float m_Elapsed;
@@ -42,9 +41,11 @@ public class MenuPagesTransitionsController : MonoSingleton<MenuPagesTransitions
 		}
 
 		m_PreviousPage = m_CurrentPage != pageContainer ? m_CurrentPage : null;
-		m_PreviousRestPosition = m_CurrentRestPosition;
+		if (m_PreviousPage != null)
+		{
+			m_PreviousRestPosition = m_PreviousPage.localPosition;
+		}
 		m_CurrentPage = pageContainer;
-		m_CurrentRestPosition = pageContainer.localPosition;
 		m_Offset = (isHorizontal ? new Vector3(m_SlideDistance, 0f) : new Vector3(0f, m_SlideDistance)) * (isForward ? 1f : -1f);
 
 		pageContainer.gameObject.SetActive(true);
