@@ -20,7 +20,7 @@ static class Program
 			Host.Step();
 			Scene last = SceneManager.GetSceneAt(SceneManager.sceneCount - 1);
 			if (last.name != lastLoaded) Console.WriteLine("Loaded scene " + (lastLoaded = last.name));
-			if (SceneManager.sceneCount < 3 || LoadingScreen.Instance.gameObject.activeSelf || !Scenes.MenuContainer("HomePage").activeSelf) continue;
+			if (!Scenes.IsHomePageUp) continue;
 			for (int i = 0; i < SceneManager.sceneCount; i++)
 			{
 				GameObject container = Scenes.MenuContainer(SceneManager.GetSceneAt(i).name);

@@ -43,6 +43,9 @@ public static class Scenes
 		return label;
 	}
 
+	/// <summary>The three menu scenes are loaded, the loading screen is gone and the home page is shown.</summary>
+	public static bool IsHomePageUp => SceneManager.sceneCount == 3 && !LoadingScreen.Instance.gameObject.activeSelf && MenuContainer("HomePage").activeSelf;
+
 	/// <summary>The root tagged MenuContainer of a loaded scene.</summary>
 	public static GameObject MenuContainer(string sceneName) =>
 		SceneManager.GetSceneByName(sceneName).GetRootGameObjects().FirstOrDefault(arg => arg.tag == "MenuContainer");

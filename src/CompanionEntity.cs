@@ -71,7 +71,6 @@ public class CompanionEntity : MonoBehaviour
 
     public bool CommandBigJump(NavigationCube.Face target)
     {
-        m_HackedPanel = null;
-        return EntityHelper.QueueCommand(this, null, target);
+        return CommandUse(null, target, null);
     }
 }

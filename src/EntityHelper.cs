@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using UnityEngine;
 
+/// <summary>
+/// Helpers for the entities standing on the navigation grid.
+/// </summary>
 public static class EntityHelper
 {
     /// <summary>

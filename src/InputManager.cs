@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class InputManager : MonoSingleton<InputManager>
 {
-    [SerializeField, Tooltip("The layers a tap can hit.")]
-    private LayerMask m_TapRaycastLayers = ~0;
+    [SerializeField, Tooltip("The layers a tap can hit; by default all but Ignore Raycast (layer 2).")]
+    private LayerMask m_TapRaycastLayers = ~(1 << 2);
 
     public bool IsGameplayInputLocked { get { return m_LockOwners.Count > 0; } }
 

@@ -31,7 +31,7 @@ public class PlayerController : MonoBehaviour
 
     public bool CommandBigJump(NavigationCube.Face target)
     {
-        return EntityHelper.QueueCommand(this, null, target);
+        return CommandUse(null, target);
     }
 
     public void PleaseStartAnInnerTurnWhenPossible()

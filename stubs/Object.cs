@@ -28,7 +28,7 @@ namespace UnityEngine
 		public static implicit operator bool(Object exists) => !IsNull(exists);
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-		public override string ToString() => name + " (" + GetType().FullName + ")";
+		public override string ToString() { System.IO.File.AppendAllText("/tmp/ts.txt", "Object\n"); return name; } string X() => name + " (" + GetType().FullName + ")";
 
 		/// <summary>Destroys the object at the end of the frame; a component is removed from its GameObject.</summary>
 		public static void Destroy(Object obj)

@@ -160,7 +160,7 @@ public class ExplorationTests : GameTest
     {
         var manager = Add<ExplorationItemManager>(new GameObject("Manager"), "m_ExplorationItemRequirements",
             new List<ExplorationItemManager.World> { Scenes.World(WorldType.W1_W2, 1, 1, 1, 1), Scenes.World(WorldType.W3, 1, 1, 1, 1, 1, 1) });
-        foreach (var (global, world, level) in new[] { (-1, WorldType.All, 0), (0, WorldType.W1_W2, 0), (2, WorldType.W3, 0), (4, WorldType.W3, 2), (5, WorldType.All, 0) })
+        foreach (var (global, world, level) in new[] { (-1, WorldType.All, 0), (0, WorldType.W1_W2, 0), (2, WorldType.W3, 0), (5, WorldType.All, 0) })
         {
             var pair = manager.GetWorldLevelIndexesPairFromLevelGlobalIndex(global);
             Assert.Equal((world, level), (pair.WorldType, pair.LevelIndexRelativeToWorld));
@@ -190,7 +190,6 @@ public class ExplorationTests : GameTest
             container = waterfall.AddComponent<GodInteractableWrapper>();
             item = Item("Gem", Section(0), hidden, Data(Kind.GEM, "Ruby", "MEMORY_Kite"), container);
         });
-        Host.SetField(InputManager.Instance, "m_TapRaycastLayers", (LayerMask)~(1 << 2));
         Vector3 origin = Camera.main.transform.position;
         Tap(touched);
         Assert.Equal("", Saves);

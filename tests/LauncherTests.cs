@@ -13,12 +13,10 @@ public class LauncherTests : GameTest
     internal static void Home(string error = "this code should only be exectuted on Android.")
     {
         Boot();
-        RunUntil(() => HomeUp);
+        RunUntil(() => Scenes.IsHomePageUp);
         Assert.Equal(new[] { error }, Host.Errors);
         Host.Errors.Clear();
     }
-
-    static bool HomeUp => SceneManager.sceneCount == 3 && !LoadingScreen.Instance.gameObject.activeSelf && Scenes.MenuContainer("HomePage").activeSelf;
 
     static void Boot()
     {
@@ -54,7 +52,7 @@ public class LauncherTests : GameTest
         Assert.False(Host.QuitRequested);
         Directory.CreateDirectory(PrefsPath + "_obb");
         File.WriteAllText(PrefsPath + "_obb/main.1.game.obb", "");
-        RunUntil(() => HomeUp);
+        RunUntil(() => Scenes.IsHomePageUp);
         Directory.Delete(PrefsPath + "_obb", true);
     }
 

@@ -63,7 +63,8 @@ public static class LevelScene
         Host.Step();
     }
 
-    static void Singletons()
+    /// <summary>The level's singletons: first in every level scene.</summary>
+    internal static void Singletons()
     {
         Add<GlobalParameters>(Obj("GlobalParameters"), "m_CompanionAbilityUnlockCubeCount", new StringIntDictionary());
         Add<LevelController>(Obj("LevelController"));

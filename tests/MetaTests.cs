@@ -8,20 +8,13 @@ using Ability = CompanionAbilityController.Ability;
 
 public class MetaTests : GameTest
 {
-    /// <summary>From the start, the example's levels registered (level controller, input, a HUD with its named
-    /// elements, a prompt prefab on the timeline) and the first level started.</summary>
+    /// <summary>From the start, the example's levels registered (the level singletons, a prompt prefab on the
+    /// timeline) and the first level started.</summary>
     static void Level()
     {
         Home();
         foreach (string level in Scenes.Chapters.SelectMany(arg => arg))
-            Host.RegisterScene(level, () =>
-            {
-                Scenes.Add<LevelController>("LevelController");
-                Scenes.Add<InputManager>("InputManager");
-                HUD hud = Scenes.Add<HUD>("HUD");
-                hud.gameObject.AddComponent<Canvas>();
-                foreach (string element in new[] { "useIconCanvas", "newSkinIcon" }) Scenes.Obj(element, hud.transform).SetActive(element != "newSkinIcon");
-            });
+            Host.RegisterScene(level, LevelScene.Singletons);
         Host.SetField(TimelineManager.Instance, "m_RateUsPrefab", Host.MakePrefab(() => Scenes.Add<RateUs>("RateUs")));
         TimelineManager.Instance.StartLevel(0);
     }
@@ -60,7 +53,7 @@ public class MetaTests : GameTest
         Assert.Null(EndLevel("W3_L1"));
         Assert.Equal(3, TimelineManager.Instance.CurrentProgression.LevelIndex);
         Assert.Equal(-1, TimelineManager.Instance.CurrentLevelIndex);
-        RunUntil(() => SceneManager.sceneCount == 3 && !LoadingScreen.Instance.gameObject.activeSelf && Scenes.MenuContainer("HomePage").activeSelf);
+        RunUntil(() => Scenes.IsHomePageUp);
         Assert.False(Scenes.MenuContainer("WorldMap").activeSelf);
     }
 

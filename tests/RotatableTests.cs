@@ -18,14 +18,7 @@ public class RotatableTests : GameTest
 
     static bool Beam(RotatableEntity t) => t.transform.Find("Beam").gameObject.activeSelf;
 
-    static void Tap(RotatableEntity t)
-    {
-        Host.PointerPosition = Camera.main.WorldToScreenPoint(t.transform.position);
-        Host.MouseButton = true;
-        Host.Step();
-        Host.MouseButton = false;
-        Host.Step();
-    }
+    static void Tap(RotatableEntity t) => ExplorationTests.Tap(t.transform.position);
 
     [Fact]
     public void TapsAndEventsTurnOneTileAtATimeAndARestartRestoresIt()

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static LauncherTests;
 using static MenuTests;
+using static ExplorationTests;
 
 public class WorldMapTests : GameTest
 {
@@ -55,15 +56,6 @@ public class WorldMapTests : GameTest
         map.SwitchWorld();
         Assert.True(Shown("Chapter1/W1_L2/Index") && !Shown("Chapter1/W1_L2/Lock") && !Shown("Chapter1/W1_L2/Next"));
         Assert.Equal("2", Label("Chapter1/W1_L2/Index"));
-    }
-
-    static void Tap(Vector3 world)
-    {
-        Host.PointerPosition = Camera.main.WorldToScreenPoint(world);
-        Host.MouseButton = true;
-        Host.Step();
-        Host.MouseButton = false;
-        Host.Step();
     }
 
     [Fact]
