@@ -26,6 +26,5 @@ namespace UnityEngine
 		public void ResetTrigger(int id) => SetBool(id, false);
 		public void SetInteger(int id, int value) => m_Parameters[id] = value;
 		public int GetInteger(int id) => m_Parameters.TryGetValue(id, out int v) ? v : 0;
-		public int GetInteger(string name) => GetInteger(StringToHash(name));
 	}
 }

@@ -16,9 +16,8 @@ namespace UnityEngine
 		/// <summary>This object first, then its descendants depth first; active objects only.</summary>
 		public T GetComponentInChildren<T>()
 		{
-			var r = new List<T>();
-			Collect(m_GameObject, false, r, true);
-			return r.Count > 0 ? r[0] : default;
+			T[] all = GetComponentsInChildren<T>(false);
+			return all.Length > 0 ? all[0] : default;
 		}
 
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
@@ -26,24 +25,16 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var r = new List<T>();
-			Collect(m_GameObject, includeInactive, r, false);
+			Collect(m_GameObject, includeInactive, r);
 			return r.ToArray();
 		}
 
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> r, bool first)
+		static void Collect<T>(GameObject go, bool includeInactive, List<T> r)
 		{
 			if (!includeInactive && !go.activeInHierarchy) return;
 			foreach (Component c in go.m_Components)
-				if (c is T t)
-				{
-					r.Add(t);
-					if (first) return;
-				}
-			foreach (Transform child in go.transform.m_Children)
-			{
-				Collect(child.m_GameObject, includeInactive, r, first);
-				if (first && r.Count > 0) return;
-			}
+				if (c is T t) r.Add(t);
+			foreach (Transform child in go.transform.m_Children) Collect(child.m_GameObject, includeInactive, r);
 		}
 
 		/// <summary>This object first, then its ancestors; active objects only.</summary>
@@ -64,7 +55,6 @@ namespace UnityEngine
 			return r.ToArray();
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
 			m_GameObject.SendMessage(methodName, value, options);
 	}

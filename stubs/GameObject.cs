@@ -14,8 +14,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		/// <summary>A new root object in the scene being built (or the active scene); none while the host makes a prefab.</summary>
 		public GameObject(string name) : this(name, SceneManager.Target)
 		{
@@ -61,7 +59,6 @@ namespace UnityEngine
 			t.m_GameObject = this;
 			t.m_LocalPosition = old.m_LocalPosition;
 			t.m_LocalRotation = old.m_LocalRotation;
-			t.m_LocalScale = old.m_LocalScale;
 			t.m_Parent = old.m_Parent;
 			t.m_Children = old.m_Children;
 			foreach (Transform c in t.m_Children) c.m_Parent = t;

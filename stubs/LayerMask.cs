@@ -8,8 +8,6 @@ namespace UnityEngine
 		static readonly string[] s_Layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "UI_3D", "Tile" };
 		int m_Mask;
 
-		public int value { get => m_Mask; set => m_Mask = value; }
-
 		public static int NameToLayer(string layerName) => Array.IndexOf(s_Layers, layerName);
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };

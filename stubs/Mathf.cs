@@ -21,30 +21,34 @@ namespace UnityEngine
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 		public static float Clamp01(float value) => Clamp(value, 0f, 1f);
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 
 		public static float MoveTowards(float current, float target, float maxDelta) =>
 			Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
 
-		/// <summary>Critically damped spring towards target (Game Programming Gems 4), maxSpeed = infinity, with Time.deltaTime.</summary>
+		/// <summary>Decay over Time.deltaTime of a critically damped spring (Game Programming Gems 4) of the given
+		/// smoothing time, with its stiffness.</summary>
+		internal static float SpringDecay(float smoothTime, out float stiffness)
+		{
+			stiffness = 2f / Max(0.0001f, smoothTime);
+			float x = stiffness * Time.deltaTime;
+			return 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+		}
+
+		/// <summary>Springs towards the target with no speed limit, never passing it.</summary>
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			float dt = Time.deltaTime;
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float k = omega * dt;
-			float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-			float change = current - target;
-			float temp = (currentVelocity + omega * change) * dt;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (target - current > 0f == output > target)
+			float decay = SpringDecay(smoothTime, out float stiffness);
+			float offset = current - target;
+			float impulse = (currentVelocity + stiffness * offset) * Time.deltaTime;
+			currentVelocity = (currentVelocity - stiffness * impulse) * decay;
+			float result = target + (offset + impulse) * decay;
+			if (target - current > 0f == result > target)
 			{
-				output = target;
-				currentVelocity = (output - target) / dt;
+				currentVelocity = 0f;
+				return target;
 			}
-			return output;
+			return result;
 		}
 	}
 }

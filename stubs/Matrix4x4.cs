@@ -32,8 +32,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
-
 		/// <summary>Translation, then rotation, then scale: TRS * p = pos + q * Scale(s, p).</summary>
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{

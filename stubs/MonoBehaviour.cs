@@ -96,7 +96,6 @@ namespace UnityEngine
 
 		internal static void RefreshTree(GameObject go)
 		{
-			if (s_Deferring || go.m_Scene == null) return;
 			foreach (Component c in go.m_Components.ToArray()) Refresh(c);
 			foreach (Transform t in go.transform.m_Children.ToArray()) RefreshTree(t.m_GameObject);
 		}
@@ -141,8 +140,8 @@ namespace UnityEngine
 				if (b.m_Live && b.m_Started && !b.m_Destroyed) Deliver(b, message, null);
 		}
 
-		/// <summary>Calls the behaviour's method of that name (any access, inherited too) taking nothing or the value; a returned
-		/// IEnumerator runs as a coroutine; an exception is logged as in Unity. Returns whether a method was found.</summary>
+		/// <summary>Calls the behaviour's method of that name (any access, inherited too) taking nothing or the value; an exception
+		/// is logged as in Unity. Returns whether a method was found.</summary>
 		internal static bool Deliver(MonoBehaviour b, string name, object value)
 		{
 			foreach (MethodInfo m in Methods(b.GetType(), name))
@@ -151,7 +150,7 @@ namespace UnityEngine
 				if (p.Length == 1 && !(value == null ? !p[0].ParameterType.IsValueType : p[0].ParameterType.IsInstanceOfType(value))) continue;
 				try
 				{
-					if (m.Invoke(b, p.Length == 0 ? null : new[] { value }) is IEnumerator routine) b.StartCoroutine(routine);
+					m.Invoke(b, p.Length == 0 ? null : new[] { value });
 				}
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 				return true;

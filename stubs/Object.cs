@@ -28,12 +28,12 @@ namespace UnityEngine
 		public static implicit operator bool(Object exists) => !IsNull(exists);
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-		public override string ToString() { System.IO.File.AppendAllText("/tmp/ts.txt", "Object\n"); return name; } string X() => name + " (" + GetType().FullName + ")";
+		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		/// <summary>Destroys the object at the end of the frame; a component is removed from its GameObject.</summary>
 		public static void Destroy(Object obj)
 		{
-			if ((object)obj != null && !s_DestroyQueue.Contains(obj)) s_DestroyQueue.Add(obj);
+			if ((object)obj != null) s_DestroyQueue.Add(obj);
 		}
 
 		internal static void FlushDestroyed()
@@ -79,7 +79,6 @@ namespace UnityEngine
 					b.m_Live = false;
 					MonoBehaviour.Deliver(b, "OnDisable", null);
 				}
-				if (b.m_Awoken) MonoBehaviour.Deliver(b, "OnDestroy", null);
 				MonoBehaviour.s_All.Remove(b);
 			}
 			c.m_Destroyed = true;
@@ -97,18 +96,11 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
-		/// <summary>Deep copy of the original's GameObject hierarchy (or of a plain asset); references inside it point at the copy.</summary>
+		/// <summary>Deep copy of the original's GameObject hierarchy; references inside it point at the copy.</summary>
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
 			var map = new Dictionary<Object, Object>();
-			GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
-			if ((object)src == null)
-			{
-				var o = (Object)New(original.GetType());
-				CopyFields(original, o, map);
-				o.m_Name = original.m_Name + "(Clone)";
-				return (T)o;
-			}
+			GameObject src = original as GameObject ?? (original as Component).m_GameObject;
 			var made = new List<Component>();
 			GameObject copy = CloneTree(src, map, made);
 			foreach (var p in map)
@@ -197,22 +189,10 @@ namespace UnityEngine
 				return r;
 			}
 			if (t.IsPrimitive || t.IsEnum || t.IsValueType && (IsEngine(t) || IsSystem(t))) return v;
-			if (v is IDictionary d)
-			{
-				var r = (IDictionary)New(t);
-				foreach (DictionaryEntry e in d) r.Add(Copy(e.Key, map), Copy(e.Value, map));
-				return r;
-			}
 			if (v is IList l)
 			{
 				var r = (IList)New(t);
 				foreach (object e in l) r.Add(Copy(e, map));
-				return r;
-			}
-			if (v is IEnumerable items && t.IsGenericType && t.GetMethod("Add", t.GetGenericArguments()) is MethodInfo add)
-			{
-				object r = New(t);
-				foreach (object x in items) add.Invoke(r, new[] { Copy(x, map) });
 				return r;
 			}
 			if (!t.IsValueType && !IsEngine(t) && !Serializable(t)) return v;

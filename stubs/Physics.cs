@@ -22,16 +22,7 @@ namespace UnityEngine
 					hitInfo.collider = c;
 					hitInfo.distance = d;
 				}
-			if (hitInfo.collider == null) return false;
-			hitInfo.point = ray.GetPoint(hitInfo.distance);
-			return true;
-		}
-
-		internal static Collider RaycastCollider(Ray ray, out float distance)
-		{
-			Raycast(ray, out RaycastHit hit, Mathf.Infinity, -1);
-			distance = hit.distance;
-			return hit.collider;
+			return hitInfo.collider != null;
 		}
 
 		internal static void Reset() => s_Overlaps.Clear();
@@ -42,7 +33,6 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
 			{
-				if (rb.isKinematic) continue;
 				if (rb.useGravity) rb.velocity += gravity * dt;
 				rb.transform.position += rb.velocity * dt;
 			}

@@ -91,7 +91,6 @@ namespace UnityEngine
 				else ey = Math.Atan2(-2 * (qx * qz - qw * qy), 1 - 2 * (qy * qy + qz * qz));
 				return new Vector3(Positive(Math.Atan2(-m12, cx)), Positive(ey), Positive(ez));
 			}
-			set => this = Euler(value);
 		}
 
 		static float Positive(double rad)
@@ -113,7 +112,5 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-
-		public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
 	}
 }

@@ -3,10 +3,7 @@ namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		public Vector3 point;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public bool useGravity = true;
-		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 	}
 

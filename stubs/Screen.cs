@@ -1,15 +1,9 @@
-// Stand-in for Unity's UnityEngine.Screen: a fixed resolution the host sets with SetResolution.
+// Stand-in for Unity's UnityEngine.Screen: a fixed portrait resolution.
 namespace UnityEngine
 {
 	public sealed class Screen
 	{
-		public static int width { get; private set; } = 1080;
-		public static int height { get; private set; } = 1920;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-		}
+		public static int width => 1080;
+		public static int height => 1920;
 	}
 }

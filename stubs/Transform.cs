@@ -9,13 +9,11 @@ namespace UnityEngine
 	{
 		internal Vector3 m_LocalPosition;
 		internal Quaternion m_LocalRotation = Quaternion.identity;
-		internal Vector3 m_LocalScale = Vector3.one;
 		[NonSerialized] internal Transform m_Parent;
 		[NonSerialized] internal List<Transform> m_Children = new List<Transform>();
 
 		public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
 		public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
-		public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 
 		public Vector3 position
 		{
@@ -29,34 +27,28 @@ namespace UnityEngine
 			set => m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
 		}
 
-		/// <summary>World scale, ignoring the skew of rotated non-uniform parents.</summary>
-		public Vector3 lossyScale => (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-
 		/// <summary>World rotation as angles in [0, 360).</summary>
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			p = m_LocalRotation * Vector3.Scale(m_LocalScale, p) + m_LocalPosition;
+			p = m_LocalRotation * p + m_LocalPosition;
 			return (object)m_Parent == null ? p : m_Parent.TransformPoint(p);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if ((object)m_Parent != null) p = m_Parent.InverseTransformPoint(p);
-			return Divide(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
+			return Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
 		}
-
-		static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(a.x / b.x, a.y / b.y, a.z / b.z);
 
 		public Matrix4x4 localToWorldMatrix
 		{
 			get
 			{
-				Matrix4x4 m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
+				Matrix4x4 m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, Vector3.one);
 				return (object)m_Parent == null ? m : m_Parent.localToWorldMatrix * m;
 			}
 		}
@@ -66,7 +58,7 @@ namespace UnityEngine
 		/// <summary>Rotates by the angles in local space.</summary>
 		public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
 
-		public Transform parent { get => m_Parent; set => SetParent(value, true); }
+		public Transform parent => m_Parent;
 		public int childCount => m_Children.Count;
 		public Transform GetChild(int index) => m_Children[index];
 
@@ -84,12 +76,10 @@ namespace UnityEngine
 			s.Insert(Math.Clamp(index, 0, s.Count), this);
 		}
 
-		public void SetParent(Transform parent) => SetParent(parent, true);
-
 		/// <summary>Re-parents as the last child; keeps the world pose when worldPositionStays, else the local one.</summary>
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
-			Vector3 pos = position, scale = lossyScale;
+			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Siblings?.Remove(this);
 			m_Parent = parent;
@@ -103,7 +93,6 @@ namespace UnityEngine
 			{
 				position = pos;
 				rotation = rot;
-				m_LocalScale = parent == null ? scale : Divide(scale, parent.lossyScale);
 			}
 			MonoBehaviour.RefreshTree(m_GameObject);
 		}

@@ -1,6 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events.UnityAction delegates.
+// Stand-in for Unity's UnityEngine.Events.UnityAction delegate.
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 }

@@ -40,7 +40,6 @@ namespace UnityEngine
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 
 		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
 		{
@@ -48,24 +47,20 @@ namespace UnityEngine
 			return sqr < Mathf.Epsilon ? zero : onNormal * (Dot(vector, onNormal) / sqr);
 		}
 
-		/// <summary>Critically damped spring towards target (Game Programming Gems 4), maxSpeed = infinity, with Time.deltaTime.</summary>
+		/// <summary>Springs towards the target as Mathf.SmoothDamp does, never passing it.</summary>
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
 		{
-			float dt = Time.deltaTime;
-			smoothTime = Mathf.Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float k = omega * dt;
-			float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-			Vector3 change = current - target;
-			Vector3 temp = (currentVelocity + change * omega) * dt;
-			currentVelocity = (currentVelocity - temp * omega) * exp;
-			Vector3 output = target + (change + temp) * exp;
-			if (Dot(target - current, output - target) > 0)
+			float decay = Mathf.SpringDecay(smoothTime, out float stiffness);
+			Vector3 offset = current - target;
+			Vector3 impulse = (currentVelocity + offset * stiffness) * Time.deltaTime;
+			currentVelocity = (currentVelocity - impulse * stiffness) * decay;
+			Vector3 result = target + (offset + impulse) * decay;
+			if (Dot(target - current, result - target) > 0)
 			{
-				output = target;
-				currentVelocity = (output - target) / dt;
+				currentVelocity = zero;
+				return target;
 			}
-			return output;
+			return result;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -73,11 +68,11 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 lhs, Vector3 rhs) => (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
+		public static bool operator ==(Vector3 lhs, Vector3 rhs) => (lhs - rhs).sqrMagnitude < kEpsilon * kEpsilon;
 		public static bool operator !=(Vector3 lhs, Vector3 rhs) => !(lhs == rhs);
 
 		public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
-		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
+		public override int GetHashCode() => System.HashCode.Combine(x, y, z);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
 	}
 }

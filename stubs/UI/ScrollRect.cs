@@ -5,7 +5,6 @@ namespace UnityEngine.UI
 	{
 		public RectTransform content;
 		public RectTransform viewport;
-		public bool inertia = true;
 		public float decelerationRate = 0.135f;
 		public Vector2 velocity;
 
@@ -17,11 +16,6 @@ namespace UnityEngine.UI
 			foreach (ScrollRect s in FindObjectsOfType<ScrollRect>())
 			{
 				if (!s.isActiveAndEnabled || s.content == null || s.velocity == Vector2.zero) continue;
-				if (!s.inertia)
-				{
-					s.StopMovement();
-					continue;
-				}
 				float k = Mathf.Pow(s.decelerationRate, dt);
 				Vector2 v = s.velocity * k;
 				if (Mathf.Abs(v.x) < 1f) v.x = 0f;
