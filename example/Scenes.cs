@@ -59,7 +59,8 @@ public static class Scenes
 		canvas.AddComponent<CanvasRenderer>();
 		canvas.AddComponent<CanvasScaler>();
 		canvas.AddComponent<Canvas>();
-		Set(Add<TimelineManager>("TimelineManager", launcher), "m_LevelsList", Chapters.SelectMany(arg => arg).ToList());
+		Set(Add<TimelineManager>("TimelineManager", launcher), "m_LevelsList", Chapters.SelectMany(arg => arg).ToList(),
+			"m_RateUsPrefab", Host.MakePrefab(() => Add<RateUs>("RateUs")));
 		SoundManager sound = Add<SoundManager>("SoundManager", launcher);
 		Set(sound, "m_SFXSources", new List<AudioSource> { sound.gameObject.AddComponent<AudioSource>() },
 			"m_MusicSources", new List<AudioSource> { sound.gameObject.AddComponent<AudioSource>() });

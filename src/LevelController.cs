@@ -15,19 +15,23 @@ public class LevelController : MonoSingleton<LevelController>
     }
 
     /// <summary>
-    /// An entity's saved values by key. A transform is kept as its local position and rotation,
-    /// so a parent moved meanwhile does not shift it.
+    /// An entity's saved values by key. A transform is kept as its parent, local position and rotation,
+    /// so a parent moved meanwhile does not shift it, and an entity carried by a cube goes back under its own parent.
     /// </summary>
     public class StateData : Dictionary<string, object>
     {
         public void RecordTransformData(string key, Transform t)
         {
-            this[key] = (t.localPosition, t.localRotation);
+            this[key] = (t.parent, t.localPosition, t.localRotation);
         }
 
         public void ApplyToNativeTransform(string key, Transform t)
         {
-            (Vector3 position, Quaternion rotation) = ((Vector3, Quaternion))this[key];
+            (Transform parent, Vector3 position, Quaternion rotation) = ((Transform, Vector3, Quaternion))this[key];
+            if (t.parent != parent)
+            {
+                t.SetParent(parent, false);
+            }
             t.localPosition = position;
             t.localRotation = rotation;
         }

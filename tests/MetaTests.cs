@@ -8,14 +8,12 @@ using Ability = CompanionAbilityController.Ability;
 
 public class MetaTests : GameTest
 {
-    /// <summary>From the start, the example's levels registered (the level singletons, a prompt prefab on the
-    /// timeline) and the first level started.</summary>
+    /// <summary>From the start, the example's levels registered (the level singletons) and the first level started.</summary>
     static void Level()
     {
         Home();
         foreach (string level in Scenes.Chapters.SelectMany(arg => arg))
             Host.RegisterScene(level, LevelScene.Singletons);
-        Host.SetField(TimelineManager.Instance, "m_RateUsPrefab", Host.MakePrefab(() => Scenes.Add<RateUs>("RateUs")));
         TimelineManager.Instance.StartLevel(0);
     }
 

@@ -60,6 +60,9 @@ public class PlatformTests : GameTest
         RunUntil(() => !TurnManager.Instance.IsActionPhase);
         Assert.Equal(new Vector3(4, 0, 0), platform.transform.position);
         Assert.Equal(3, Ripples());
+        // The rider is carried and stays on the platform's cube.
+        Assert.Equal(new Vector3(4, 1, 0), player.transform.position);
+        Assert.Equal(cube, NavigationCube.GetCubeFaceOwningEntity(player.gameObject).Cube);
 
         EventManager.Instance.SendEvent("Switch");
         TurnManager.Instance.StartTurn();
@@ -76,6 +79,8 @@ public class PlatformTests : GameTest
         LevelController.Instance.RestartSection();
         Assert.Equal(Vector3.zero, platform.transform.position);
         Assert.Equal(Vector3.zero, cube.GridPosition);
+        Assert.Equal(new Vector3(0, 1, -2), player.transform.position);
+        Assert.NotEqual(cube, NavigationCube.GetCubeFaceOwningEntity(player.gameObject).Cube);
         TurnManager.Instance.StartTurn();
         RunUntil(() => !TurnManager.Instance.IsActionPhase);
         Assert.Equal(new Vector3(4, 0, 0), platform.transform.position);
