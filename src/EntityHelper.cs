@@ -38,11 +38,13 @@ public static class EntityHelper
     }
 
     /// <summary>
-    /// Accepts a usable that the character can use, or a valid face, and carries the command out.
+    /// Accepts a usable that the character can use, or a valid face, unless the character is restrained,
+    /// and carries the command out.
     /// </summary>
     public static bool QueueCommand(MonoBehaviour character, UsableEntity usable, NavigationCube.Face face)
     {
-        bool isAccepted = usable != null ? usable.CanBeUsed(character.gameObject) : face.IsValid;
+        MovementModifier modifier = character.GetComponent<MovementModifier>();
+        bool isAccepted = (modifier == null || !modifier.IsEntityRestrained()) && (usable != null ? usable.CanBeUsed(character.gameObject) : face.IsValid);
         if (isAccepted)
         {
             character.StartCoroutine(CarryOutCommand(character.gameObject, usable, face));
@@ -52,7 +54,7 @@ public static class EntityHelper
 
     /// <summary>
     /// On the next frame, once the icon has recorded its click: uses the usable, or without one moves
-    /// the character onto the face when it is valid; then a turn starts.
+    /// the character onto the face when it is valid, where a bog may trap it; then a turn starts.
     /// </summary>
     public static IEnumerator CarryOutCommand(GameObject character, UsableEntity usable, NavigationCube.Face face)
     {
@@ -65,6 +67,11 @@ public static class EntityHelper
         {
             character.transform.position = face.GetWorldPositionAwayFromFace(true);
             NavigationCube.MoveEntityToFace(character, face);
+            Bog bog = face.GetFirstEntityComponentOnFace<Bog>();
+            if (bog != null)
+            {
+                bog.Trap(character);
+            }
         }
         TurnManager.Instance.StartTurn();
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 using static LevelScene;
 using Faction = TurnManager.Faction;
@@ -15,26 +16,34 @@ public class TurnTests : GameTest
     }
 
     [Fact]
-    public void MovementModifierHoldsEntityForItsTurns()
+    public void AnActiveBogHoldsWhoeverWalksInForItsTurnsAndARestartFreesIt()
     {
-        MovementModifier modifier = null;
-        Load(() => modifier = Obj("Trap").AddComponent<MovementModifier>());
-        TurnManager turns = TurnManager.Instance;
-        modifier.AddNumberOfTurn(2);
-        turns.StartTurn();
+        PlayerController player = null;
+        Load(() =>
+        {
+            for (int x = 0; x < 3; ++x) Cube(x, 0, 0);
+            player = Entity("Player", 0, 0, 0).AddComponent<PlayerController>();
+            player.gameObject.AddComponent<MovementModifier>();
+            Add<Bog>(Entity("Bog", 1, 0, 0));
+            Add<Bog>(Entity("DryBog", 2, 0, 0), "m_IsActive", false);
+        });
+        MovementModifier modifier = player.GetComponent<MovementModifier>();
+        NavigationCube.Face Up(int x) => new NavigationCube.Face(NavigationCube.GetCubeByGridPosition(new Vector3(x, 0, 0)), NavigationCube.Direction.UP);
+        Assert.True(player.CommandBigJump(Up(1)));
+        Host.Step();
         Assert.True(modifier.IsEntityRestrained() && modifier.WasRestrainedThisTurn);
-        turns.StartTurn();
+        Assert.False(player.CommandUse(null, Up(2)));
+        TurnManager.Instance.StartTurn();
         Assert.False(modifier.IsEntityRestrained());
-        Assert.True(modifier.WasRestrainedThisTurn);
-        turns.StartTurn();
-        Assert.False(modifier.WasRestrainedThisTurn);
+        Assert.True(player.CommandUse(null, Up(2)));
+        Host.Step();
+        Assert.Equal(2, NavigationCube.GetCubeFaceOwningEntity(player.gameObject).Cube.GridPosition.x);
+        Assert.False(modifier.IsEntityRestrained() || modifier.WasRestrainedThisTurn);
 
-        modifier.AddNumberOfTurn(1);
+        Assert.True(player.CommandUse(null, Up(1)));
+        Host.Step();
         LevelController.Instance.RestartSection();
         Assert.False(modifier.IsEntityRestrained());
-        modifier.AddNumberOfTurn(2);
-        turns.StartTurn();
-        Assert.True(modifier.IsEntityRestrained());
     }
 
     [Fact]
