@@ -53,15 +53,16 @@ public static class EntityHelper
     }
 
     /// <summary>
-    /// On the next frame, once the icon has recorded its click: uses the usable, or without one moves
-    /// the character onto the face when it is valid, where a bog may trap it; then a turn starts.
+    /// On the next frame, once the icon has recorded its click: uses the usable and reports the attempt, or
+    /// without one moves the character onto the face when it is valid, where a bog may trap it; then a turn starts.
     /// </summary>
     public static IEnumerator CarryOutCommand(GameObject character, UsableEntity usable, NavigationCube.Face face)
     {
         yield return null;
         if (usable != null)
         {
-            usable.Use(character);
+            bool hasSucceeded = usable.Use(character);
+            usable.SendMessage("OnUseAttempt", new UsableEntity.UseAttemptParam { useable = usable, hasSucceeded = hasSucceeded }, SendMessageOptions.DontRequireReceiver);
         }
         else if (face.IsValid)
         {

@@ -12,7 +12,7 @@ public class UsableEntity : MonoBehaviour
     }
 
     /// <summary>
-    /// Sent with OnUseAttempt to this entity's object after each use attempt.
+    /// Sent with OnUseAttempt to this entity's object after each use attempt that a character's command makes.
     /// </summary>
     public struct UseAttemptParam
     {
@@ -44,12 +44,12 @@ public class UsableEntity : MonoBehaviour
     }
 
     /// <summary>
-    /// Reports the attempt with OnUseAttempt; on success fires this object's EventSender and the ability's "used" event.
+    /// On success fires this object's EventSender and the ability's "used" event. The caller reports the attempt,
+    /// so a use icon that reports its own click is not told twice.
     /// </summary>
     public bool Use(GameObject user)
     {
         bool hasSucceeded = CanBeUsed(user);
-        SendMessage("OnUseAttempt", new UseAttemptParam { useable = this, hasSucceeded = hasSucceeded }, SendMessageOptions.DontRequireReceiver);
         if (hasSucceeded)
         {
             EventSender eventSender = GetComponent<EventSender>();

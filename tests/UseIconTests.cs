@@ -63,10 +63,9 @@ public class UseIconTests : GameTest
             LevelScene.Add<MeshRenderer>(go);
             LevelScene.Add<OutlineEffect>(go);
             lever = Icon(go, Type.MAIN_CHARACTER, "OnClickUse", "m_IsOutlinedWhenAvailable", true);
-            // The pad's usable sits on a child: the big-jump click reports its own success, and the
-            // use report of the pad must not reach the icon a second time.
+            // The pad's usable sits on the icon's object: the big-jump click reports its own success once.
             var pad = LevelScene.Obj("JumpPad");
-            LevelScene.Add<UsableEntity>(LevelScene.Obj("Pad", pad.transform), "m_AbilityNeededToUse", CompanionAbilityController.Ability.wind);
+            LevelScene.Add<UsableEntity>(pad, "m_AbilityNeededToUse", CompanionAbilityController.Ability.wind);
             jump = Icon(pad, Type.BIG_JUMP, "OnClickBigJump", "m_Direction", NavigationCube.Direction.FORWARD);
         });
         var events = new List<string>();
