@@ -18,6 +18,14 @@ public class SkinController : MonoBehaviour
 
 	public SkinManager.SkinTableEntry CurrentSkinTableEntry { get { return m_CurrentSkinTableEntry; } }
 
+	/// <summary>
+	/// Wears the equipped skin of its type at once; the outfits page dresses its previews after this.
+	/// </summary>
+	void Awake()
+	{
+		AdoptSkinByName(GetCurrentSkinInPlayerPref(m_SkinType));
+	}
+
 	public void AdoptSkinByName(string skinName)
 	{
 		m_CurrentSkinTableEntry = SkinManager.Instance.GetSkinTable(m_SkinType).First(arg => arg.SkinName == skinName);

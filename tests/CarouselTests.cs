@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static LauncherTests;
@@ -124,5 +125,27 @@ public class CarouselTests : GameTest
         Assert.False(reset.activeSelf);
         Menus.GoBack();
         Assert.True(RenderSettings.fog);
+
+        Assert.Equal(new[] { "Default" }, SkinsWornInALevel());
+        Open("outfits");
+        Click(Page("outfits").GetComponent<Carousel>().ItemList[1]);
+        Assert.Equal(new[] { "Ruby" }, SkinsWornInALevel());
+    }
+
+    /// <summary>Plays W1_L1, whose player model has a child for each skin, and goes back to the lobby.</summary>
+    static string[] SkinsWornInALevel()
+    {
+        Host.RegisterScene("W1_L1", () =>
+        {
+            LevelScene.Singletons();
+            SkinController player = Scenes.Add<SkinController>("Player");
+            foreach (string skin in Scenes.Skins) Scenes.Add<SkinnedMeshRenderer>(skin, player.transform);
+        });
+        TimelineManager.Instance.StartLevel(0);
+        RunUntil(() => SceneManager.GetSceneAt(0).name == "W1_L1" && !LoadingScreen.Instance.gameObject.activeSelf);
+        string[] worn = Object.FindObjectOfType<SkinController>().GetComponentsInChildren<SkinnedMeshRenderer>().Select(arg => arg.name).ToArray();
+        MonoSingleton<Launcher>.Instance.OpenLobby();
+        RunUntil(() => Scenes.IsHomePageUp);
+        return worn;
     }
 }
