@@ -273,7 +273,7 @@ public class NavigationCube : MonoBehaviour
 
     /// <summary>
     /// Takes the entity off the face it stands on and puts it on the given face when that one is valid,
-    /// under that face's cube, keeping its world position.
+    /// under that face's cube (unless that cube is in its own hierarchy), keeping its world position.
     /// Each change sends OnEntityRemovedFromFace / OnEntityAddedToFace to the cube and its parents.
     /// </summary>
     public static void MoveEntityToFace(GameObject entity, Face face)
@@ -288,8 +288,12 @@ public class NavigationCube : MonoBehaviour
         if (face.IsValid)
         {
             s_EntityFaces[entity] = face;
-            // The entity goes with the cube it stands on, so a moving platform or tile carries it.
-            entity.transform.SetParent(face.Cube.transform, true);
+            // The entity goes with the cube it stands on, so a moving platform or tile carries it;
+            // a cube of its own already moves with it.
+            if (!face.Cube.transform.IsChildOf(entity.transform))
+            {
+                entity.transform.SetParent(face.Cube.transform, true);
+            }
             face.Cube.SendToHierarchy("OnEntityAddedToFace", entity);
         }
     }

@@ -60,6 +60,8 @@ namespace UnityEngine
 
 		public Transform parent => m_Parent;
 		public int childCount => m_Children.Count;
+		/// <summary>True when this is the given transform or lies anywhere under it.</summary>
+		public bool IsChildOf(Transform parent) => this == parent || (m_Parent != null && m_Parent.IsChildOf(parent));
 		public Transform GetChild(int index) => m_Children[index];
 
 		/// <summary>The parent's children, or the scene's roots for a root.</summary>

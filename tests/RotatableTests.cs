@@ -6,8 +6,8 @@ public class RotatableTests : GameTest
 {
     static RotatableEntity Tile(int x, int quarters, bool toggle, params string[] events)
     {
-        LevelScene.Cube(x, 0, 0);
         var go = LevelScene.Entity("Tile" + x, x, 0, 0);
+        LevelScene.Cube(x, 0, 0, go.transform);
         LevelScene.Add<BoxCollider>(go, "size", new Vector3(2, 0.2f, 2));
         LevelScene.Add<EventListener>(go, "m_EventsToListen", new List<string>(events));
         LevelScene.Add<LaserPathMonitor>(go, "m_Beam", LevelScene.Obj("Beam", go.transform));
