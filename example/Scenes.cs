@@ -66,10 +66,11 @@ public static class Scenes
 			"m_MusicSources", new List<AudioSource> { sound.gameObject.AddComponent<AudioSource>() });
 		var skins = new List<SkinManager.SkinTableEntry>();
 		foreach (string skin in Skins)
-			skins.Add(new SkinManager.SkinTableEntry { SkinName = skin, WorldType = skin == "Cloud" ? WorldType.All : WorldType.W1_W2, IsUnlockedByDefault = skin == "Default" });
+			skins.Add(new SkinManager.SkinTableEntry { SkinName = skin, IsUnlockedByDefault = skin == "Default" });
 		Set(Add<SkinManager>("SkinManager", launcher),
 			"m_SkinTables", new List<SkinManager.SkinTable> { new SkinManager.SkinTable { Type = SkinManager.SkinType.Player, Entries = skins } },
-			"m_WorldSkinMappings", new List<SkinManager.WorldSkinMapping> { new SkinManager.WorldSkinMapping { SkinName = "Default", WorldType = WorldType.W1_W2 } });
+			"m_WorldSkinMappings", new List<SkinManager.WorldSkinMapping> { new SkinManager.WorldSkinMapping { SkinName = "Ruby", WorldType = WorldType.W1_W2 },
+				new SkinManager.WorldSkinMapping { SkinName = "Cloud", WorldType = WorldType.All } });
 		Set(Add<ExplorationItemManager>("ExplorationItemManager", launcher), "m_ExplorationItemRequirements",
 			new List<ExplorationItemManager.World> { World(WorldType.W1_W2, 2, 1, 2, 1), World(WorldType.W3, 3, 1), World(WorldType.All, 0, Memories.Length) });
 		Add<GlobalParameters>("GlobalParameters", launcher);

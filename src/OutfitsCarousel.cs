@@ -40,9 +40,9 @@ public class OutfitsCarousel : MonoBehaviour
 
 				// Get the required number of collected memories to unlock the skin
 				string collectProgressString = string.Empty;
-				// Progress text is shown only for skins without a world mapping; the other skins
+				// Progress text is shown only for skins with a world mapping; the other skins
 				// get an empty description.
-				if (MonoSingleton<SkinManager>.Instance.GetWorldSkinMapping(skinName) == null) {
+				if (MonoSingleton<SkinManager>.Instance.GetWorldSkinMapping(skinName) != null) {
 					var worldType = MonoSingleton<SkinManager>.Instance.GetSkinWorldType(skinName);
 					var progress = MonoSingleton<ExplorationItemManager>.Instance.GetSkinItemCollectProgress(worldType);
 					collectProgressString = string.Format("{0}/{1}", progress.NumCollected, progress.NumRequired);
@@ -140,7 +140,7 @@ public class OutfitsCarousel : MonoBehaviour
 		}
 
         // Show or hide the reset button
-        m_ResetDefaultSkinButton.SetActive(!SkinController.IsResetToDefaultSkin(SkinManager.SkinType.Player));
+        m_ResetDefaultSkinButton.SetActive(!SkinController.IsResetToDefaultSkin(m_PlayerSkinControllerPrefab.SkinType));
     }
 
     /// <summary>

@@ -4,10 +4,9 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Holds the skin tables and which skins are unlocked. A skin is unlocked by default, by collecting
-/// the exploration items of its world type, or, when it comes with a world, once the progression
-/// reaches that world. Skins unlocked by collecting are saved in PlayerPrefs as new until the
-/// outfits page has shown them.
+/// Holds the skin tables and which skins are unlocked. A skin is unlocked by default, or by collecting
+/// the exploration items of the world type its world mapping names. Skins unlocked by collecting are
+/// saved in PlayerPrefs as new until the outfits page has shown them.
 /// </summary>
 public class SkinManager : MonoSingleton<SkinManager>
 {
@@ -20,8 +19,6 @@ public class SkinManager : MonoSingleton<SkinManager>
 	public class SkinTableEntry
 	{
 		public string SkinName;
-		[Tooltip("World type whose exploration items unlock the skin (All counts the memories)")]
-		public ExplorationItemData.ExplorationItemWorldType WorldType;
 		public bool IsUnlockedByDefault;
 	}
 
@@ -36,7 +33,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 	public class WorldSkinMapping
 	{
 		public string SkinName;
-		[Tooltip("World whose reaching unlocks the skin")]
+		[Tooltip("World type whose exploration items unlock the skin (All counts the memories)")]
 		public ExplorationItemData.ExplorationItemWorldType WorldType;
 	}
 
@@ -48,7 +45,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 	[SerializeField, Tooltip("The skins of each skin type, in the order the outfits page shows them")]
 	List<SkinTable> m_SkinTables = new List<SkinTable>();
 
-	[SerializeField, Tooltip("Skins that come with a world instead of a collect requirement")]
+	[SerializeField, Tooltip("Skins that collecting the exploration items of a world type unlocks")]
 	List<WorldSkinMapping> m_WorldSkinMappings = new List<WorldSkinMapping>();
 
 	public List<SkinTableEntry> GetSkinTable(SkinType type)
@@ -58,14 +55,12 @@ public class SkinManager : MonoSingleton<SkinManager>
 
 	public bool IsUnlocked(string skinName)
 	{
-		WorldSkinMapping mapping = GetWorldSkinMapping(skinName);
 		return FindEntry(skinName).IsUnlockedByDefault
-			|| PlayerPrefs.GetInt(SKIN_STATE_KEY_PREFIX + skinName, 0) != 0
-			|| (mapping != null && IsWorldReached(mapping.WorldType));
+			|| PlayerPrefs.GetInt(SKIN_STATE_KEY_PREFIX + skinName, 0) != 0;
 	}
 
 	/// <summary>
-	/// The skin's world mapping, or null for a skin unlocked by collecting.
+	/// The skin's world mapping, or null for a skin that no collecting unlocks.
 	/// </summary>
 	public WorldSkinMapping GetWorldSkinMapping(string skinName)
 	{
@@ -74,7 +69,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 
 	public ExplorationItemData.ExplorationItemWorldType GetSkinWorldType(string skinName)
 	{
-		return FindEntry(skinName).WorldType;
+		return GetWorldSkinMapping(skinName).WorldType;
 	}
 
 	public void MarkPlayerPrefsNewSkinsAsOld()
@@ -109,9 +104,9 @@ public class SkinManager : MonoSingleton<SkinManager>
 		foreach (SkinTableEntry entry in AllEntries())
 		{
 			string key = SKIN_STATE_KEY_PREFIX + entry.SkinName;
-			if (!IsUnlocked(entry.SkinName) && GetWorldSkinMapping(entry.SkinName) == null)
+			if (!IsUnlocked(entry.SkinName) && GetWorldSkinMapping(entry.SkinName) != null)
 			{
-				ExplorationItemManager.SkinItemCollectProgress progress = ExplorationItemManager.Instance.GetSkinItemCollectProgress(entry.WorldType);
+				ExplorationItemManager.SkinItemCollectProgress progress = ExplorationItemManager.Instance.GetSkinItemCollectProgress(GetSkinWorldType(entry.SkinName));
 				if (progress.NumCollected >= progress.NumRequired)
 				{
 					PlayerPrefs.SetInt(key, SKIN_STATE_NEW);
@@ -139,14 +134,5 @@ public class SkinManager : MonoSingleton<SkinManager>
 	SkinTableEntry FindEntry(string skinName)
 	{
 		return AllEntries().First(arg => arg.SkinName == skinName);
-	}
-
-	/// <summary>
-	/// True when the furthest level reached lies in that world or a later one.
-	/// </summary>
-	bool IsWorldReached(ExplorationItemData.ExplorationItemWorldType worldType)
-	{
-		int levelIndex = TimelineManager.Instance.CurrentProgression.LevelIndex;
-		return ExplorationItemManager.Instance.GetWorldLevelIndexesPairFromLevelGlobalIndex(levelIndex).WorldType >= worldType;
 	}
 }
