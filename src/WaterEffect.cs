@@ -19,7 +19,7 @@ public class WaterEffect : MonoBehaviour {
     public int m_Segments = 16;
 
     private void Start() {
-        m_CurrentMaterial = GetComponent<Renderer>().sharedMaterial;
+        m_CurrentMaterial = GetComponent<Renderer>().material;
         m_CurrentMaterial.SetFloat("_SegmentX", m_Segments);   //water effect
 
         float fadingSpeed = m_CurrentMaterial.GetFloat("_ImpactWaveFadingSpeed");
@@ -71,9 +71,7 @@ public class WaterEffect : MonoBehaviour {
 
     protected void SendDataToShader() {
         for (int i = 0; i < m_NumOfImpactSupports; i++) {
-            // These are global shader properties, so every WaterEffect writes the same names each
-            // frame.
-            Shader.SetGlobalVector("_ImpactData" + "" + i, m_ImpactData[i]);
+            m_CurrentMaterial.SetVector("_ImpactData" + "" + i, m_ImpactData[i]);
         }    
     }
 
@@ -92,7 +90,7 @@ public class WaterEffect : MonoBehaviour {
         }
 
         // If the water concerned is not even close
-        if (position.y - transform.position.y > 1f) {
+        if (Mathf.Abs(position.y - transform.position.y) > 1f) {
             return false;
         }
         

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Material: named float and colour properties plus a keyword set.
+// Stand-in for Unity's UnityEngine.Material: named float, colour and vector properties plus a keyword set.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+		readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
 		readonly HashSet<string> m_Keywords = new HashSet<string>();
 
 		public Material(string name) { this.name = name; }
@@ -16,6 +17,7 @@ namespace UnityEngine
 			name = source.name;
 			m_Floats = new Dictionary<string, float>(source.m_Floats);
 			m_Colors = new Dictionary<string, Color>(source.m_Colors);
+			m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
 			m_Keywords = new HashSet<string>(source.m_Keywords);
 		}
 
@@ -23,6 +25,8 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) => m_Floats[name] = value;
 		public Color GetColor(string name) => m_Colors.TryGetValue(name, out Color v) ? v : default;
 		public void SetColor(string name, Color value) => m_Colors[name] = value;
+		public Vector4 GetVector(string name) => m_Vectors.TryGetValue(name, out Vector4 v) ? v : default;
+		public void SetVector(string name, Vector4 value) => m_Vectors[name] = value;
 		public void EnableKeyword(string keyword) => m_Keywords.Add(keyword);
 		public void DisableKeyword(string keyword) => m_Keywords.Remove(keyword);
 		public bool IsKeywordEnabled(string keyword) => m_Keywords.Contains(keyword);

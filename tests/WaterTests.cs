@@ -5,7 +5,7 @@ using Xunit;
 
 public class WaterTests : GameTest
 {
-    /// <summary>A level with a water surface at the origin (under a gate of height 1 when asked) and water blocks.</summary>
+    /// <summary>A level with a water surface at the origin (under a gate of height 1 when asked), one on a lower level, and water blocks.</summary>
     static void Load(bool gate, params (Vector3 at, WaterEntity.WaterState state)[] blocks)
     {
         LevelScene.Load(() =>
@@ -14,11 +14,13 @@ public class WaterTests : GameTest
             var splash = Host.MakePrefab(() => LevelScene.Add<ParticleSystem>(LevelScene.Obj("Splash"), "loop", false, "duration", 1f, "lifetime", 1f));
             Host.SetField(manager, "m_WaterSplashFX", splash.gameObject);
             Host.SetField(manager, "m_WaterEffectScales", new[] { Scale(25, 0.5f), Scale(75, 2f) });
-            var water = LevelScene.Obj("Water", gate ? LevelScene.Add<WaterGate>(LevelScene.Obj("Gate"), "m_RelativeHeight", 1f).transform : null);
             var material = new Material("Water");
             material.SetFloat("_ImpactWaveFadingSpeed", 2f);
-            LevelScene.Add<MeshRenderer>(water, "sharedMaterial", material);
-            LevelScene.Add<WaterEffect>(water);
+            foreach (var water in new[] { LevelScene.Obj("Water", gate ? LevelScene.Add<WaterGate>(LevelScene.Obj("Gate"), "m_RelativeHeight", 1f).transform : null), LevelScene.Obj("LowerWater", null, new Vector3(0, -4, 0)) })
+            {
+                LevelScene.Add<MeshRenderer>(water, "sharedMaterial", material);
+                LevelScene.Add<WaterEffect>(water);
+            }
             foreach (var b in blocks) LevelScene.Add<WaterEntity>(LevelScene.Obj("Block", null, b.at), "m_State", b.state);
         });
     }
@@ -31,7 +33,7 @@ public class WaterTests : GameTest
         return (WaterEffectManager.WaterEffectScale)scale;
     }
 
-    static Vector4 Slot(int i) => Shader.GetGlobalVector("_ImpactData" + i);
+    static Vector4 Slot(int i, string water = "Water") => Object.FindObjectsOfType<WaterEffect>().Single(w => w.name == water).GetComponent<Renderer>().material.GetVector("_ImpactData" + i);
 
     static List<ParticleSystem> Playing() => Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying).ToList();
 
@@ -44,6 +46,11 @@ public class WaterTests : GameTest
         Host.Step();
         Assert.Equal(new Vector4(0.75f, 0f, 4f, 0.00001f + Host.FrameTime), Slot(0));
         Assert.Equal(new Vector3(4, 0, -8), Playing().Single().transform.position);
+        Assert.True(Slot(0, "LowerWater").w < 0);
+        // A hit on the lower level ripples only the water there.
+        WaterEffectManager.Instance.TriggerWaterEffect(new Vector3(0, -4, 0));
+        Host.Step();
+        Assert.True(Slot(0, "LowerWater").w > 0 && Slot(1).w < 0);
 
         WaterEffectManager.Instance.TriggerWaterEffect(new Vector3(2, 0, 0));
         Host.Step();
