@@ -59,7 +59,7 @@ public class RotatableEntity : MonoBehaviour, ITapInteractable, LevelController.
     {
         if(m_RotateCount > 0)
         {
-            // Angle is relative to the yaw captured in Awake, so saved transforms don't compound.
+            // Angle is relative to the yaw captured when the state was last loaded.
             m_Angle = m_Angle + (m_TurnSpeed * Time.deltaTime) * ((m_DoesRotateClockwiseCurrently) ? 1.0f : -1.0f);
             
             if(HasReachTarget())
@@ -70,8 +70,11 @@ public class RotatableEntity : MonoBehaviour, ITapInteractable, LevelController.
                 {
                     AddAQuarterToTargetAngle();
                 }
-                // Releases the tap lock after each quarter, not only after the last one.
-                s_CurrentRotatingEntity = null;
+                else
+                {
+                    // Releases the tap lock after the last quarter.
+                    s_CurrentRotatingEntity = null;
+                }
             }
         
             // Apply angle on node
@@ -162,6 +165,7 @@ public class RotatableEntity : MonoBehaviour, ITapInteractable, LevelController.
     public void LoadStateData(LevelController.StateData stateData, bool isCurrentSection)
     {
         stateData.ApplyToNativeTransform("transform", transform);
+        m_InitialAngle = transform.eulerAngles.y;
         InitRotationValues();
     }
 
