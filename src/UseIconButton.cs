@@ -319,6 +319,10 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
 
         if (!canBeUsed)
         {
+            if (m_IsOutlinedWhenAvailable)
+            {
+                DisableOutline();
+            }
             return IconState.INACTIVE;
         }
 
@@ -685,7 +689,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
             m_UseIconAnimator.ResetTrigger(PRESSED_SUCCESS_HASH);
         }
         UpdatePosition(newState);
-        StartCoroutine(ChangeIconStateCoroutine(newState));
+        StartCoroutine("ChangeIconStateCoroutine", newState);
     }
 
     protected IEnumerator ChangeIconStateCoroutine(IconState newState)
@@ -701,9 +705,8 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
         {
             m_UseIconAnimator.SetBool(IS_INTERACTABLE_HASH, newState == IconState.USABLE);
             SetButtonInteractability(true);
+            m_State = newState;
         }
-        
-        m_State = newState;
     }
 
     private IEnumerator UpdatePositionOnNextFrame(IconState nextState)

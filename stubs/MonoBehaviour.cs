@@ -21,27 +21,36 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public IEnumerator body;
+			public string name;
 			public int frame;
 			public double until;
 			public bool endOfFrame, done;
 		}
 
 		/// <summary>Runs the routine at once up to its first yield; it is resumed by the frame loop.</summary>
-		public void StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
+
+		/// <summary>Starts the method of that name with the value; only such a coroutine can be stopped by name.</summary>
+		public void StartCoroutine(string methodName, object value) => StartRoutine((IEnumerator)Methods(GetType(), methodName)[0].Invoke(this, new[] { value }), methodName);
+
+		void StartRoutine(IEnumerator routine, string methodName)
 		{
 			if (!m_GameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return;
 			}
-			var r = new Routine { owner = this, body = routine };
+			var r = new Routine { owner = this, body = routine, name = methodName };
 			s_Routines.Add(r);
 			Resume(r);
 		}
 
-		/// <summary>Unity stops only coroutines started by name (StartCoroutine(string)); every coroutine here is started from an
-		/// IEnumerator, so none is affected.</summary>
-		public void StopCoroutine(string methodName) { }
+		/// <summary>Stops this behaviour's coroutines started by that name, as Unity does; one started from an IEnumerator goes on.</summary>
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Routine r in s_Routines)
+				if (r.owner == this && r.name == methodName) r.done = true;
+		}
 
 		internal void StopRoutines()
 		{

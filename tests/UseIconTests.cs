@@ -126,6 +126,7 @@ public class UseIconTests : GameTest
     [InlineData(Type.COMPANION, Where.SAME_TILE, 0, "", State.AVAILABLE)]
     [InlineData(Type.COMPANION, Where.ADJACENT_TILE, 1, "", State.AVAILABLE)]
     [InlineData(Type.COMPANION, Where.SAME_TILE, 1, "panel", State.AVAILABLE)]
+    [InlineData(Type.COMPANION, Where.SAME_TILE, 1, "panel only", State.INACTIVE)]
     [InlineData(Type.DISTANT_SHOOT, Where.SAME_TILE, -2, "", State.USABLE)]
     [InlineData(Type.DISTANT_SHOOT, Where.SAME_TILE, -4, "", State.AVAILABLE)]
     public void AnIconIsUsableFromWhereItsUsableWantsItsUser(Type type, Where where, int userX, string extra, State state)
@@ -138,9 +139,9 @@ public class UseIconTests : GameTest
             LevelScene.Cube(1, 0, 0);
             var go = LevelScene.Entity("Usable", 1, 0, 0);
             if (extra == "fire") Host.SetField(go.GetComponent<NavigationCubeConnector>(), "m_FaceBlocking", NavigationCube.PathLinksSearchMask.FIRE);
-            if (extra == "panel") LevelScene.Add<ControlPanel>(go);
+            if (extra.StartsWith("panel")) LevelScene.Add<ControlPanel>(go);
             LevelScene.Add<UsableEntity>(go, "m_UserLocation", where);
-            icon = Icon(go, type, "OnClickUse", "m_OnlyShowWhenUsable", extra == "only");
+            icon = Icon(go, type, "OnClickUse", "m_OnlyShowWhenUsable", extra.EndsWith("only"));
         });
         Assert.Equal(state, icon.State);
     }
