@@ -125,8 +125,8 @@ public class Carousel : MonoBehaviour
     float m_SnapCompleteIfDistanceLessThan = 5.0f;
 
 	void LateUpdate() {
-		// Nothing happens until data is assigned and at least one frame has passed since then.
-		if (m_ItemDataList == null || Time.frameCount <= m_InitTime)
+		// Nothing happens until items are assigned and at least one frame has passed since then.
+		if (m_ItemDataList == null || m_ItemDataList.Count == 0 || Time.frameCount <= m_InitTime)
 			return;
 		
 		// Set to the first item, on start
