@@ -104,9 +104,10 @@ public class SkinManager : MonoSingleton<SkinManager>
 		foreach (SkinTableEntry entry in AllEntries())
 		{
 			string key = SKIN_STATE_KEY_PREFIX + entry.SkinName;
-			if (!IsUnlocked(entry.SkinName) && GetWorldSkinMapping(entry.SkinName) != null)
+			WorldSkinMapping mapping = GetWorldSkinMapping(entry.SkinName);
+			if (!IsUnlocked(entry.SkinName) && mapping != null)
 			{
-				ExplorationItemManager.SkinItemCollectProgress progress = ExplorationItemManager.Instance.GetSkinItemCollectProgress(GetSkinWorldType(entry.SkinName));
+				ExplorationItemManager.SkinItemCollectProgress progress = ExplorationItemManager.Instance.GetSkinItemCollectProgress(mapping.WorldType);
 				if (progress.NumCollected >= progress.NumRequired)
 				{
 					PlayerPrefs.SetInt(key, SKIN_STATE_NEW);

@@ -22,7 +22,8 @@ public class PlatformTests : GameTest
     static int Ripples()
     {
         int n = 0;
-        for (int i = 0; i < 8; ++i) n += Object.FindObjectOfType<WaterEffect>().GetComponent<Renderer>().material.GetVector("_ImpactData" + i).w >= 0 ? 1 : 0;
+        Material water = Object.FindObjectOfType<WaterEffect>().GetComponent<Renderer>().material;
+        for (int i = 0; i < 8; ++i) n += water.GetVector("_ImpactData" + i).w >= 0 ? 1 : 0;
         return n;
     }
 
