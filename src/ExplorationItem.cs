@@ -108,18 +108,18 @@ public class ExplorationItem : GodActionInputController, ITapInteractable
                 // caller.
                 InputManager.Instance.SetGameplayInputLockByCaller(this, true);
 
-                Text label = m_NameGO.GetComponent<Text>();
-                Text label2 = m_DescriptionGO.GetComponent<Text>();
+                Text nameLabel = m_NameGO.GetComponent<Text>();
+                Text descriptionLabel = m_DescriptionGO.GetComponent<Text>();
                 Animator anim = m_ExplorationItemTextContainerGO.GetComponent<Animator>();
 
-                if (label != null)
+                if (nameLabel != null)
                 {
-                    label.text = m_ExplorationItemData.ItemName;
+                    nameLabel.text = m_ExplorationItemData.ItemName;
                 }
 
-                if (label2 != null)
+                if (descriptionLabel != null)
                 {
-                    label2.text = m_ExplorationItemData.Description;
+                    descriptionLabel.text = m_ExplorationItemData.Description;
                 }
 
                 if (anim != null)

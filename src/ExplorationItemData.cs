@@ -43,12 +43,12 @@ public class ExplorationItemData : ScriptableObject
     /// <summary>
     /// Debug switch: when set, every item reports as already collected.
     /// </summary>
-    public static bool  ShouldUnlockAllExplorationItems          { get { return m_ShouldUnlockAllExplorationItems; } set { m_ShouldUnlockAllExplorationItems = value; } }
+    public static bool  ShouldUnlockAllExplorationItems          { get { return s_ShouldUnlockAllExplorationItems; } set { s_ShouldUnlockAllExplorationItems = value; } }
 
     // SaveSystem
     public const string EXPLO_ITEM_SAVE_KEY = "ExplorationItemsSaveState";
 
-    private static bool m_ShouldUnlockAllExplorationItems = false;
+    private static bool s_ShouldUnlockAllExplorationItems = false;
 
     // Store the state of the item
     public string GetSaveStateKey(ExplorationItem itemInstance = null)
@@ -130,7 +130,7 @@ public class ExplorationItemData : ScriptableObject
     // Get the state using player prefs
     public bool GetSaveState(ExplorationItem itemInstance = null)
     {
-        if (m_ShouldUnlockAllExplorationItems)
+        if (s_ShouldUnlockAllExplorationItems)
         {
             return true;
         }

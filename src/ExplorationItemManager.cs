@@ -71,15 +71,15 @@ public class ExplorationItemManager : MonoSingleton<ExplorationItemManager>
             {
                 // The configured requirement values are only a template; both fields are replaced
                 // by the counts saved in PlayerPrefs.
-                ItemsPerLevel debugItemsPerLevel = currentWorld.NumItemsPerLevel[levelIndex];
+                ItemsPerLevel collectedItemsPerLevel = currentWorld.NumItemsPerLevel[levelIndex];
 
                 WorldLevelIndexesPair indexesPair = new WorldLevelIndexesPair();
                 indexesPair.WorldType = currentWorld.WorldType;
                 indexesPair.LevelIndexRelativeToWorld = levelIndex;
 
-                debugItemsPerLevel.NumGems = GetNumCollectedItem(indexesPair, ExplorationItemData.ExplorationItemDataType.GEM);
-                debugItemsPerLevel.NumMemories = GetNumCollectedItem(indexesPair, ExplorationItemData.ExplorationItemDataType.MEMORY_FRAGMENT);
-                currentWorld.NumItemsPerLevel[levelIndex] = debugItemsPerLevel;
+                collectedItemsPerLevel.NumGems = GetNumCollectedItem(indexesPair, ExplorationItemData.ExplorationItemDataType.GEM);
+                collectedItemsPerLevel.NumMemories = GetNumCollectedItem(indexesPair, ExplorationItemData.ExplorationItemDataType.MEMORY_FRAGMENT);
+                currentWorld.NumItemsPerLevel[levelIndex] = collectedItemsPerLevel;
             }
 
             m_ExplorationItemCollected.Add(currentWorld);
@@ -135,22 +135,22 @@ public class ExplorationItemManager : MonoSingleton<ExplorationItemManager>
             return indexesPair;
         }
 
-        int totalItemCount = 0;
+        int totalLevelCount = 0;
 
         for (int worldIndex = 0; worldIndex < m_ExplorationItemRequirements.Count; ++worldIndex)
         {
-            int numItemPerWorld = m_ExplorationItemRequirements[worldIndex].NumItemsPerLevel.Count;
+            int numLevelsInWorld = m_ExplorationItemRequirements[worldIndex].NumItemsPerLevel.Count;
 
             // Worlds are walked in list order, so that order must match the global level order.
             // For example, with 3 levels in W1_W2 and 4 in W3, global level 5 maps to W3 level 2.
-            if (totalItemCount + numItemPerWorld > levelGlobalIndex)
+            if (totalLevelCount + numLevelsInWorld > levelGlobalIndex)
             {
                 indexesPair.WorldType = m_ExplorationItemRequirements[worldIndex].WorldType;
-                indexesPair.LevelIndexRelativeToWorld = levelGlobalIndex - totalItemCount;
+                indexesPair.LevelIndexRelativeToWorld = levelGlobalIndex - totalLevelCount;
                 break;
             }
 
-            totalItemCount += numItemPerWorld;
+            totalLevelCount += numLevelsInWorld;
         }
 
         return indexesPair;

@@ -42,7 +42,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
     [Tooltip("Will only show the icon when Usable (hidden when Available)")]
     [SerializeField] private bool m_OnlyShowWhenUsable = false;
 
-    private static bool m_HasAnIconBeenUsedThisTurn = false;
+    private static bool s_HasAnIconBeenUsedThisTurn = false;
     private bool m_HasEverBeenClicked = false;
     private GameObject m_UseIconInstance;
     private static Rect s_ViewportRect = new Rect(0, 0, 1, 1);
@@ -85,11 +85,11 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
     {
         get
         {
-            return UseIconButton.m_HasAnIconBeenUsedThisTurn;
+            return UseIconButton.s_HasAnIconBeenUsedThisTurn;
         }
         set
         {
-            UseIconButton.m_HasAnIconBeenUsedThisTurn = value;
+            UseIconButton.s_HasAnIconBeenUsedThisTurn = value;
         }
     }
 
@@ -188,7 +188,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
 
     private void OnTurnThink()
     {
-        m_HasAnIconBeenUsedThisTurn = false;
+        s_HasAnIconBeenUsedThisTurn = false;
         UpdateVisibility();
 
         TurnManager.Instance.NotifyFinishedThink(TurnManager.Faction.FACTION_PLAYER, OnTurnThink);
@@ -212,7 +212,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
 
     private void OnInnerTurnAfterMove()
     {
-        m_HasAnIconBeenUsedThisTurn = false;
+        s_HasAnIconBeenUsedThisTurn = false;
         UpdateVisibility();
 
         TurnManager.Instance.NotifyFinishedInnerTurn(OnInnerTurnAfterMove);
@@ -220,17 +220,17 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
 
     private void EnableOutline()
     {
-        foreach (OutlineEffect m_OptionalOutlineEffect in m_OptionalOutlineEffects)
+        foreach (OutlineEffect outlineEffect in m_OptionalOutlineEffects)
         {
-            m_OptionalOutlineEffect.Outline();
+            outlineEffect.Outline();
         }
     }
 
     private void DisableOutline()
     {
-        foreach (OutlineEffect m_OptionalOutlineEffect in m_OptionalOutlineEffects)
+        foreach (OutlineEffect outlineEffect in m_OptionalOutlineEffects)
         {
-            m_OptionalOutlineEffect.UnOutline();
+            outlineEffect.UnOutline();
         }
     }
 
@@ -668,7 +668,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
                 HideAllMyLines();
             }
 
-            if (m_HasAnIconBeenUsedThisTurn && m_UseIconAnimator != null)
+            if (s_HasAnIconBeenUsedThisTurn && m_UseIconAnimator != null)
             {
                 m_UseIconAnimator.SetBool(FORCE_INACTIVE_HASH, true);
             }
@@ -761,7 +761,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
 
     private void OnUseAttempt(UsableEntity.UseAttemptParam param)
     {
-        if (m_UseableEntity == param.useable && param.hasSucceeded && !m_HasAnIconBeenUsedThisTurn)
+        if (m_UseableEntity == param.useable && param.hasSucceeded && !s_HasAnIconBeenUsedThisTurn)
         {
             WasUsedSuccessfully();
         }
@@ -776,7 +776,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
         }
 
         EventManager.Instance.SendEvent(MonoSingleton<GlobalParameters>.Instance.GetCompanionAbilityClickedEvent(m_UseableEntity.AbilityNeededToUse.ToString()));
-        m_HasAnIconBeenUsedThisTurn = true;
+        s_HasAnIconBeenUsedThisTurn = true;
         ChangeIconState(IconState.INACTIVE);
     }
 
@@ -838,7 +838,7 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
             }
             else
             {
-                m_HasAnIconBeenUsedThisTurn = true;
+                s_HasAnIconBeenUsedThisTurn = true;
             }
         }
     }

@@ -2,16 +2,16 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Each of the m_NumOfImpactSupports slots holds one ripple. xy is the position on the surface, z
+/// Each of the s_NumOfImpactSupports slots holds one ripple. xy is the position on the surface, z
 /// the power and w the age in seconds.
 /// </summary>
 public class WaterEffect : MonoBehaviour {
 
-    protected static int m_NumOfImpactSupports = 8;
+    protected static int s_NumOfImpactSupports = 8;
     /// <summary>
     /// A negative w marks a free slot. Impact and UpdateImpactData both rely on that sign.
     /// </summary>
-    protected static Vector4 m_DefaultImpactData = new Vector4(0f, 0f, 0f, -1f);
+    protected static Vector4 s_DefaultImpactData = new Vector4(0f, 0f, 0f, -1f);
 
     protected Material m_CurrentMaterial;
     protected float m_ImpactLifeCycle;
@@ -46,13 +46,13 @@ public class WaterEffect : MonoBehaviour {
     }
 
     protected void InitializeWaterImpactData() {
-        for (int i = 0; i < m_NumOfImpactSupports; i++) {
-            m_ImpactData.Add(m_DefaultImpactData);
+        for (int i = 0; i < s_NumOfImpactSupports; i++) {
+            m_ImpactData.Add(s_DefaultImpactData);
         }
     }
 
     protected void UpdateImpactData() {
-        for (int i = 0; i < m_NumOfImpactSupports; i++) {
+        for (int i = 0; i < s_NumOfImpactSupports; i++) {
 
             // Not activated. Skip it.
             if (m_ImpactData[i].w < 0.0f) {
@@ -61,7 +61,7 @@ public class WaterEffect : MonoBehaviour {
 
             // Reset the impact data when time is elapsed
             if (m_ImpactData[i].w >= m_ImpactLifeCycle) {
-                m_ImpactData[i] = m_DefaultImpactData;
+                m_ImpactData[i] = s_DefaultImpactData;
             }
             else {
                 m_ImpactData[i] += new Vector4(0, 0, 0, Time.deltaTime);
@@ -70,14 +70,14 @@ public class WaterEffect : MonoBehaviour {
     }
 
     protected void SendDataToShader() {
-        for (int i = 0; i < m_NumOfImpactSupports; i++) {
+        for (int i = 0; i < s_NumOfImpactSupports; i++) {
             m_CurrentMaterial.SetVector("_ImpactData" + "" + i, m_ImpactData[i]);
         }    
     }
 
     public bool Impact(Vector3 position, float power = 2f) {
         int availableSlotIndex = -1;
-        for (int i = 0; i < m_NumOfImpactSupports; i++) {
+        for (int i = 0; i < s_NumOfImpactSupports; i++) {
             // Not activated yet
             if (m_ImpactData[i].w < 0.0f) {
                 availableSlotIndex = i;

@@ -92,10 +92,10 @@ public class WorldMapLevelButton : MonoBehaviour {
 
     //===========================================================================================
     void OnEnable() {
-        int currentLevelIndex = LevelIndex;
+        int levelIndex = LevelIndex;
         bool isCurrentLevel = IsCurrentLevel;
 
-        m_LevelIndexInspector = currentLevelIndex;
+        m_LevelIndexInspector = levelIndex;
         bool isLocked = IsLocked;
 
         m_NextLevel.SetActive(!isLocked && isCurrentLevel);
@@ -108,7 +108,7 @@ public class WorldMapLevelButton : MonoBehaviour {
         int levelButtonIndexForWorld = transform.parent.GetComponentsInChildren<WorldMapLevelButton>().OrderBy(arg => arg.LevelIndex).ToList().IndexOf(this) + 1;
         m_LevelIndexLabel.text = levelButtonIndexForWorld.ToString();
 
-        ExplorationItemManager.LevelItemsCollectionProgress levelItemsCollectionProgress = MonoSingleton<ExplorationItemManager>.Instance.GetItemsPerLevelGlobalIndex(currentLevelIndex);
+        ExplorationItemManager.LevelItemsCollectionProgress levelItemsCollectionProgress = MonoSingleton<ExplorationItemManager>.Instance.GetItemsPerLevelGlobalIndex(levelIndex);
         m_ExplorationItemsCountLabel.text = levelItemsCollectionProgress.NumCollected.Total + "/" + levelItemsCollectionProgress.NumRequired.Total;
     }
 
