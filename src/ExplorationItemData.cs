@@ -150,9 +150,7 @@ public class ExplorationItemData : ScriptableObject
     {
         string allItems = PlayerPrefs.GetString(ExplorationItemData.EXPLO_ITEM_SAVE_KEY, string.Empty);
         // An empty save splits to a single empty entry, which matches nothing.
-        string[] allSaveStates = allItems.Split(new char[] { ';' });
-
-        return allSaveStates;
+        return allItems.Split(new char[] { ';' });
     }
 
     public static int GetSavedMemoriesCount()

@@ -89,8 +89,7 @@ public class ExplorationItemManager : MonoSingleton<ExplorationItemManager>
     private static int GetNumCollectedItem(WorldLevelIndexesPair indexesPair, ExplorationItemData.ExplorationItemDataType itemType)
     {
         string itemPlayerPref = ExplorationItemData.GetExplorationItemPlayerPrefsKeyForOneLevel(indexesPair, itemType);
-        int numItemsCollected = PlayerPrefs.GetInt(itemPlayerPref, 0);
-        return numItemsCollected;
+        return PlayerPrefs.GetInt(itemPlayerPref, 0);
     }
 
     public   SkinItemCollectProgress GetSkinItemCollectProgress(ExplorationItemData.ExplorationItemWorldType worldType)

@@ -50,18 +50,16 @@ public class GodFinger : MonoBehaviour
             // stays idle until the next press.
             if (m_HitDistance != 0f)
             {
-                Transform t = transform;
                 tapPosition.z = m_HitDistance;
                 // Velocity is used instead of setting the position so the Rigidbody still triggers
                 // and collides along the way.
-                Rigidbody.velocity = this.ComputeVelocityFromMove(MainCamera.ScreenToWorldPoint(tapPosition) - t.position);
+                Rigidbody.velocity = this.ComputeVelocityFromMove(MainCamera.ScreenToWorldPoint(tapPosition) - transform.position);
             }
         }
         else
         {
             m_HitDistance = 0f;
-            Transform t = transform;
-            Rigidbody.velocity = this.ComputeVelocityFromMove(Origin - t.position);
+            Rigidbody.velocity = this.ComputeVelocityFromMove(Origin - transform.position);
         }
     }
 

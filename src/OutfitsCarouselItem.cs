@@ -28,7 +28,7 @@ public class OutfitsCarouselItem : MonoBehaviour {
         {
             // Locked models are drawn solid black without rim light, so they show only as a
             // silhouette.
-            var color = itemData.IsLocked ? new Color(0f, 0f, 0f, 1f) : new Color(1f, 1f, 1f, 1f);
+            var color = itemData.IsLocked ? Color.black : Color.white;
             // Renderer.material gives a per-renderer material instance, so other items that share
             // the source material keep their color.
             renderer.material.SetColor("_Color", color);

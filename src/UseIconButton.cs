@@ -616,13 +616,12 @@ public class UseIconButton : MonoBehaviour, LevelController.ILevelEntity
 
         if (MonoSingleton<GameCamera>.Instance != null)
         {
-            int layersMask = ALL_LAYERS_EXCEPT_TILE_MASK;
             Vector3 cameraDirection = MonoSingleton<GameCamera>.Instance.transform.forward;
 
             //Try to find a choice that does not have an obstacle between the end of the line and the camera
             foreach (KeyValuePair<UseIconButtonLine, Vector3> tuple in viableChoices)
             {
-                if (Physics.Raycast(MonoSingleton<HUD>.Instance.UIWorldToWorldPosition(tuple.Value), cameraDirection, float.PositiveInfinity, layersMask))
+                if (Physics.Raycast(MonoSingleton<HUD>.Instance.UIWorldToWorldPosition(tuple.Value), cameraDirection, float.PositiveInfinity, ALL_LAYERS_EXCEPT_TILE_MASK))
                 {
                     continue;
                 }

@@ -71,7 +71,7 @@ public class WaterEffect : MonoBehaviour {
 
     protected void SendDataToShader() {
         for (int i = 0; i < s_NumOfImpactSupports; i++) {
-            m_CurrentMaterial.SetVector("_ImpactData" + "" + i, m_ImpactData[i]);
+            m_CurrentMaterial.SetVector("_ImpactData" + i, m_ImpactData[i]);
         }    
     }
 

@@ -79,12 +79,7 @@ public class WaterEffectManager : MonoSingleton<WaterEffectManager>
             var waterPower = 1f;
             if (waterGate != null) {
                 // Half the absolute height gap, as a percentage. RelativeHeight 1 and y 0 give 50.
-                percentDiff = waterGate.RelativeHeight - position.y;
-
-                var tmp = percentDiff;
-                tmp = Mathf.Abs(tmp);
-                tmp /= 2;
-                percentDiff = tmp * 100f;
+                percentDiff = Mathf.Abs(waterGate.RelativeHeight - position.y) / 2 * 100f;
 
                 // The first entry whose level is at least percentDiff wins, so entries should be
                 // listed by rising level. With no match, the power stays 1.
@@ -101,7 +96,7 @@ public class WaterEffectManager : MonoSingleton<WaterEffectManager>
         }
 
         // Verify that this position is actually a water block.
-        WaterEntity waterEntity = GetWaterEntityAtWorldPosition(position + new Vector3(0, 1, 0), true);
+        WaterEntity waterEntity = GetWaterEntityAtWorldPosition(position + Vector3.up, true);
         if (waterEntity != null) {
             // This should be done after water special effects (but doesn't require it)
             PlayWaterSplashEffect(position);
