@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using UtilityExt;
 
 public class GameMenus : MonoBehaviour {
 
